@@ -101,19 +101,12 @@ namespace UnityEngine
             return scene.Where(g => !g.destroyed).ToArray();
         }
 
-        internal static void Register(GameObject go)
-        {
-            go.inScene = true;
-            scene.Add(go);
-        }
-
         internal static void MoveToScene(GameObject go, bool inScene)
         {
             go.inScene = inScene;
             if (inScene) scene.Add(go);
             else scene.Remove(go);
             foreach (var child in go.transform.children) MoveToScene(child.gameObject, inScene);
-            if (inScene) Wake(go);
         }
 
         internal static void UnloadScene()
@@ -291,9 +284,7 @@ namespace UnityEngine
             var clone = (GameObject)map[original];
             clone.name = original.name + "(Clone)";
             clone.transform.Set("parentTransform", null);
-            Register(clone);
-            foreach (var child in clone.transform.children) MoveToScene(child.gameObject, true);
-            Wake(clone);
+            MoveToScene(clone, true);
             return clone;
         }
 

@@ -53,34 +53,44 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            var clone = Engine.Clone(Root(original));
-            clone.transform.position = Root(original).transform.position;
-            clone.transform.rotation = Root(original).transform.rotation;
-            return Pick(original, clone);
+            var source = Root(original).transform;
+            return Spawn(original, null, false, source.position, source.rotation);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return Instantiate(original, position, rotation, null);
+            return Spawn(original, null, false, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            var clone = Engine.Clone(Root(original));
-            clone.transform.SetParent(parent);
-            clone.transform.position = position;
-            clone.transform.rotation = rotation;
-            return Pick(original, clone);
+            return Spawn(original, parent, false, position, rotation);
         }
 
+        // The clone keeps the original's local pose under the parent.
         public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return Spawn(original, parent, true, Vector3.zero, Quaternion.identity);
+        }
+
+        // The clone is placed before its Awake, as Unity does.
+        private static T Spawn<T>(T original, Transform parent, bool local, Vector3 position, Quaternion rotation) where T : Object
         {
             var source = Root(original).transform;
             var clone = Engine.Clone(Root(original));
             clone.transform.SetParent(parent);
-            clone.transform.localPosition = source.localPosition;
-            clone.transform.localRotation = source.localRotation;
-            clone.transform.localScale = source.localScale;
+            if (local)
+            {
+                clone.transform.localPosition = source.localPosition;
+                clone.transform.localRotation = source.localRotation;
+                clone.transform.localScale = source.localScale;
+            }
+            else
+            {
+                clone.transform.position = position;
+                clone.transform.rotation = rotation;
+            }
+            Engine.Wake(clone);
             return Pick(original, clone);
         }
 
@@ -123,7 +133,7 @@ namespace UnityEngine
             trans = new Transform();
             trans.gameObject = this;
             components.Add(trans);
-            Engine.Register(this);
+            Engine.MoveToScene(this, true);
         }
 
         public Transform transform { get { return trans; } }
@@ -212,8 +222,6 @@ namespace UnityEngine
         public Transform transform { get { return owner.transform; } }
 
         public override string name { get { return owner.name; } set { owner.name = value; } }
-
-        public string tag { get { return owner.tag; } }
 
         public bool CompareTag(string tag)
         {
