@@ -19,8 +19,8 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        // Unscaled time at which the current sound ends.
-        private float endTime;
+        // Unscaled times at which the clip started and the current sound ends.
+        private float startTime, endTime;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
@@ -32,8 +32,12 @@ namespace UnityEngine
 
         public bool isPlaying { get { return enabled && Time.unscaledTime < endTime; } }
 
+        // Playback position in the clip, in seconds.
+        public float time { get { return isPlaying && clip != null ? (Time.unscaledTime - startTime) % clip.length : 0; } }
+
         public void Play()
         {
+            startTime = Time.unscaledTime;
             if (clip != null) endTime = loop ? float.PositiveInfinity : Time.unscaledTime + clip.length;
         }
 
