@@ -39,18 +39,21 @@ public class TestAds : MonoBehaviour
 		 // The listener is added on enable and removed on disable, so a disabled screen gets no
 		 // callbacks.
 		 GBNHZinit.AddOnLoadListener(OnAdsLoad);
+		 LANRIDORCloud.AddOnLoadListener(OnLoad);
 	 }
 
 	 private void OnDisable()
 	 {
 		GBNHZinit.RemoveOnLoadListener(OnAdsLoad);
+		LANRIDORCloud.RemoveOnLoadListener(OnLoad);
 	 }
 
 	 private void OnAdsLoad( bool ok )
 	 {
 		 charText.text += !ok ? "Не загружены данные по Crosspromo и Youtube\n": "Загружены данные по Crosspromo и Youtube\n";
 		adsLoaded = true;
-		loadingPanel.SetActive(false);
+		if( balanceLoaded )
+			loadingPanel.SetActive(false);
 	 }
 
 	/// <summary>
