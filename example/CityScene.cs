@@ -154,7 +154,8 @@ public class CityScene
             var wheel = Make(names[i], car.transform, new Vector3(i % 2 == 0 ? -0.9f : 0.9f, -0.5f, i < 2 ? 1.4f : -1.4f));
             wheel.layer = CarLayer;
             colliders[i] = Make("Collider", wheel.transform, wheel.transform.position).AddComponent<WheelCollider>();
-            colliders[i].gameObject.layer = CarLayer;
+            // Ignore Raycast, so that the car's forward box cast does not find its own front wheels.
+            colliders[i].gameObject.layer = IgnoreRaycastLayer;
             colliders[i].transform.localScale = new Vector3(0.3f, 0.6f, 0.6f);
             meshes[i] = Make("Mesh", wheel.transform, wheel.transform.position).transform;
         }
