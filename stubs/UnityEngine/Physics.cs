@@ -155,13 +155,14 @@ namespace UnityEngine
         internal static void CheckTriggers()
         {
             var all = Colliders(AllLayers).ToArray();
+            var bodies = all.Select(c => c.attachedRigidbody).ToArray();
             var now = new HashSet<Tuple<Collider, Collider>>();
             for (int i = 0; i < all.Length; i++)
             {
                 for (int j = i + 1; j < all.Length; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     if ((a.isTrigger || b.isTrigger) && (ra != null || rb != null) && ra != rb && a.Overlaps(b)) now.Add(Tuple.Create(a, b));
                 }
             }
