@@ -77,7 +77,7 @@ namespace UnityEngine
         private static T Spawn<T>(T original, Transform parent, bool local, Vector3 position, Quaternion rotation) where T : Object
         {
             var source = Root(original).transform;
-            var clone = Engine.Clone(Root(original));
+            var clone = Engine.Clone(source.gameObject);
             clone.transform.SetParent(parent);
             if (local)
             {
