@@ -50,7 +50,7 @@ public class PathSwitcher : MonoBehaviour
     public void InstNewCheckpoint()
     {
         lastch.SetActive(false);
-        int pathCount = player.GetComponent<Statistics>().path.Count;
+        int pathCount = currentpathchoice.GetComponent<WaypointCircuit>().waypointList.items.Length;
         // Example: with 10 points and a step of 3, point 9 gives 12, which is at least 10, so a
         // new path is chosen and point goes back to 0.
         if (point + instancestep >= pathCount)
@@ -62,8 +62,7 @@ public class PathSwitcher : MonoBehaviour
             RaceManager.instance.pathContainer = currentpathchoice.transform;
             point = 0;
         }
-        // The index is read from the player's Statistics path, not from currentpathchoice.
-        Transform forwardCheckpoint = player.GetComponent<Statistics>().path[point + instancestep];
+        Transform forwardCheckpoint = currentpathchoice.GetComponent<WaypointCircuit>().waypointList.items[point + instancestep];
         GameObject ch = Instantiate(checkpointPrefab, forwardCheckpoint.position, forwardCheckpoint.rotation,
                                     forwardCheckpoint);
         ch.transform.parent = RaceManager.instance.checkpointContainer;

@@ -1,6 +1,5 @@
-// Stand-in for the racing kit (namespace RGSK): the race settings, paths, statistics, currency and
+// Stand-in for the racing kit (namespace RGSK): the race settings, paths, currency and
 // race UI that the game reads and calls; no race logic of its own.
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -33,11 +32,6 @@ namespace RGSK
         }
 
         public WaypointList waypointList = new WaypointList();
-    }
-
-    public class Statistics : MonoBehaviour
-    {
-        public List<Transform> path;
     }
 
     public class PlayerData : MonoBehaviour

@@ -41,35 +41,38 @@ public class RaceTests
     {
         Race(Type.Checkpoints).checkpointContainer = Make("C").transform;
         var paths = new List<GameObject>();
-        for (int p = 0; p < 2; p++)
+        // Two paths of different places and lengths: 7 and 11 points.
+        foreach (int n in new[] { 7, 11 })
         {
             var path = Make("Path");
             path.SetActive(false);
-            path.AddComponent<WaypointCircuit>().waypointList.items = Enumerable.Range(0, 9)
-                .Select(i => Make("P", path.transform, new Vector3(p, 0, i * 10)).transform).ToArray();
+            path.AddComponent<WaypointCircuit>().waypointList.items = Enumerable.Range(0, n)
+                .Select(i => Make("P", path.transform, new Vector3(n, 0, i * n)).transform).ToArray();
             paths.Add(path);
         }
-        var player = Make("Player");
-        player.tag = "Player";
-        player.AddComponent<Statistics>().path = paths[0].transform.Cast<Transform>().ToList();
         var switcher = Make("S").AddComponent<PathSwitcher>().Set("pathchoices", paths).Set("instancestep", 3);
         switcher.checkpointPrefab = Engine.MakePrefab(Make("Ch"));
         Engine.Frame();
         Transform Shown() => paths.Single(p => p.activeSelf).transform;
         var first = RaceManager.instance.checkpointContainer.GetChild(0);
         Near(Shown().GetChild(0).position, first.position);
-        switcher.InstNewCheckpoint();
-        Assert.False(first.gameObject.activeSelf);
-        var seen = new HashSet<Transform>();
-        for (int i = 0; i < 99 && seen.Count < 2; i++)
+        var ended = new HashSet<Transform>();
+        int point = 0;
+        for (int i = 0; i < 99 && ended.Count < 2; i++)
         {
-            Near(new Vector3(0, 0, 30), switcher.lastch.transform.position);
+            // Past the shown path's end, a new path starts at point 3.
+            point += 3;
+            if (point >= Shown().childCount)
+            {
+                ended.Add(Shown());
+                point = 3;
+            }
+            switcher.InstNewCheckpoint();
+            Near(Shown().GetChild(point).position, switcher.lastch.transform.position);
             Assert.Same(Shown(), RaceManager.instance.pathContainer);
-            seen.Add(Shown());
-            // 6, then 9 is past the end: 3.
-            for (int k = 0; k < 2; k++) switcher.InstNewCheckpoint();
         }
-        Assert.Equal(2, seen.Count);
+        Assert.False(first.gameObject.activeSelf);
+        Assert.Equal(2, ended.Count);
     }
 
     Present Present(params GameObject[] meshes)
