@@ -19,9 +19,13 @@ public class AudioTests
         return GameObject.Find("AudioManager").GetComponentsInChildren<AudioSource>();
     }
 
-    [Fact]
-    public void MusicClickPointSoundAndExplodePlay()
+    // Played by an AudioManager that the scene holds, or by one made on the first sound.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void MusicClickPointSoundAndExplodePlay(bool inScene)
     {
+        if (inScene) CityScene.Make("AudioManager").AddComponent<AudioManager>();
         CityScene.Make("GameManager").AddComponent<GameManager>();
         var button = CityScene.Make("Button").AddComponent<ClickSound>().GetComponent<Button>();
         var bomb = CityScene.Make("Bomb").AddComponent<Explode>().Set("destroyDelay", 3f).gameObject;

@@ -18,14 +18,14 @@ namespace Managers
             {
                 if (instance == null)
                 {
-                    // A scene instance is preferred, but it only gets sources when Init runs, and
-                    // Init is called only for the object created here.
+                    // A scene instance is preferred; the one taken, found or created, gets its
+                    // sources here once.
                     instance = FindObjectOfType<AudioManager>();
                     if (instance == null)
                     {
                         instance = new GameObject("AudioManager").AddComponent<AudioManager>();
-                        instance.Init();
                     }
+                    instance.Init();
                 }
                 return instance;
             }
