@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Controllers;
+using Managers;
 using UnityEngine;
 using Xunit;
 
@@ -38,7 +41,9 @@ public class CarsTests
     public void BandRecentAndBusyWaypointsAndFarCars()
     {
         var scene = CityScene.Build();
-        scene.Traffic.Set("maxParkedCars", 0);
+        scene.Traffic.Set("maxParkedCars", 0).Set("destroyDistance", 150f);
+        var far = CityScene.Make("Far", null, V(388, 0)).AddComponent<HumanController>();
+        var near = CityScene.Make("Near", null, V(-30, 0)).AddComponent<HumanController>();
         var w = scene.Waypoints.Cast<Transform>().ToArray();
         foreach (var t in w) t.position = V(500, 0);
         w[0].position = V(0, 50);
@@ -47,6 +52,9 @@ public class CarsTests
         var human = CityScene.MakeBox("Human", null, V(0, 60), V(1, 1, 1)).gameObject;
         human.layer = 10;
         var car = Run(0.02f);
+        var humans = typeof(TrafficManager).GetField("humans", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene.Traffic);
+        Assert.True(far == null && near);
+        Assert.Equal(new[] { near }, (List<HumanController>)humans);
         Assert.Equal(V(0, -70, 1), car.transform.position);
         Assert.InRange(car.transform.forward.x, 0.27f, 0.28f);
         Object.Destroy(human);

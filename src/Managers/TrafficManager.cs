@@ -101,6 +101,13 @@ namespace Managers
                 waypoints.Add(waypointsContainer.GetChild(i).GetComponent<Waypoint>());
             }
 
+            // The scene's pedestrians join the traffic, so far and dead ones leave it too.
+            humans.AddRange(FindObjectsOfType<HumanController>());
+            foreach (var human in humans)
+            {
+                human.AddListenerDestroyed(OnObjectDeath);
+            }
+
             // SortCoroutine sorts the lists nearest-first the moment it starts, before
             // SpawnCoroutine makes its first pass, so the early returns in the spawn methods see
             // sorted data from the start.
