@@ -77,6 +77,8 @@ public class CityScene
         DrivingPanel = Make("DrivingControlPanel", canvasObject.transform);
         DrivingCanvas = Make("DrivingCanvas", canvasObject.transform);
         ClimbingPanel = Make("ClimbingControlPanel", canvasObject.transform);
+        // As the Walking mode shows the HUD: only its panel and the crosshair are active.
+        foreach (var hidden in new[] { FlyingPanel, DrivingPanel, DrivingCanvas, ClimbingPanel }) hidden.SetActive(false);
 
         AttackButton = Make("AttackButton", WalkingPanel.transform);
         var attack = AttackButton.AddComponent<Button>();
@@ -89,6 +91,7 @@ public class CityScene
         RopeButton.AddComponent<Button>();
         Crosshair = Make("Crosshair", canvasObject.transform, new Vector3(Screen.width / 2, Screen.height / 2, 0));
         DefaultCrosshair = Make("DefaultCrosshair", canvasObject.transform);
+        DefaultCrosshair.SetActive(false);
 
         CarsText = Make("CarsText", canvasObject.transform).AddComponent<Text>();
         CarsText.text = "Cars: 0 + 0";
@@ -134,8 +137,9 @@ public class CityScene
     }
 
     /// <summary>
-    /// A car as its prefab holds it: body box, four wheels each under its own group, the RCC kit,
-    /// a COM child, exhaust, fire and explosion prefabs and a wreck material.
+    /// A car as its prefab holds it: body box, the four wheel colliders under one child and the four
+    /// wheel models under another, the RCC kit, a COM child, exhaust, fire and explosion prefabs
+    /// and a wreck material.
     /// </summary>
     public static GameObject BuildCar()
     {
@@ -149,15 +153,16 @@ public class CityScene
         string[] names = { "FrontLeft", "FrontRight", "RearLeft", "RearRight" };
         var colliders = new WheelCollider[4];
         var meshes = new Transform[4];
+        var wheelColliders = Make("WheelColliders", car.transform).transform;
+        var wheelModels = Make("WheelModels", car.transform).transform;
         for (int i = 0; i < 4; i++)
         {
-            var wheel = Make(names[i], car.transform, new Vector3(i % 2 == 0 ? -0.9f : 0.9f, -0.5f, i < 2 ? 1.4f : -1.4f));
-            wheel.layer = CarLayer;
-            colliders[i] = Make("Collider", wheel.transform, wheel.transform.position).AddComponent<WheelCollider>();
+            var position = new Vector3(i % 2 == 0 ? -0.9f : 0.9f, -0.5f, i < 2 ? 1.4f : -1.4f);
+            colliders[i] = Make(names[i], wheelColliders, position).AddComponent<WheelCollider>();
             // Ignore Raycast, so that the car's forward box cast does not find its own front wheels.
             colliders[i].gameObject.layer = IgnoreRaycastLayer;
             colliders[i].transform.localScale = new Vector3(0.3f, 0.6f, 0.6f);
-            meshes[i] = Make("Mesh", wheel.transform, wheel.transform.position).transform;
+            meshes[i] = Make(names[i], wheelModels, position).transform;
         }
         rcc.FrontLeftWheelCollider = colliders[0];
         rcc.FrontRightWheelCollider = colliders[1];

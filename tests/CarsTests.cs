@@ -157,7 +157,10 @@ public class CarsTests
         Assert.Equal(1, heard);
         Assert.NotNull(GameObject.Find("Fire(Clone)"));
         Engine.Run(5.1f);
-        Assert.False(car.transform.Find("FrontRight").gameObject.activeSelf);
+        var rcc = car.GetComponent<RCCCarControllerV2>();
+        var wheels = new Component[] { rcc.FrontLeftWheelCollider, rcc.FrontRightWheelCollider, rcc.RearLeftWheelCollider, rcc.RearRightWheelCollider,
+            rcc.FrontLeftWheelTransform, rcc.FrontRightWheelTransform, rcc.RearLeftWheelTransform, rcc.RearRightWheelTransform };
+        Assert.DoesNotContain(wheels, w => w.gameObject.activeInHierarchy);
         Assert.Equal(7.5f, scene.Destructables[0].GetComponent<Rigidbody>().velocity.magnitude, 3);
         Engine.Run(4);
         Assert.True(car == null);
