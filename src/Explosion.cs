@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -12,18 +13,20 @@ public static class Explosion
 
         var colliders = Physics.OverlapSphere(position, radius);
         var sqrRadius = radius * radius;
+        var hitables = new HashSet<IHitable>();
 
         for (var i = 0; i < colliders.Length; i++)
         {
             // The rigidbody's object is checked first, so a compound body gets its hit through its
             // root.
             var curHitable = colliders[i].attachedRigidbody != null ? colliders[i].attachedRigidbody.GetComponent<IHitable>() : colliders[i].GetComponent<IHitable>();
-            if (curHitable != null)
+            // A body with several colliders in the radius is hit once.
+            if (curHitable != null && hitables.Add(curHitable))
             {
                 var pos = (curHitable as MonoBehaviour).transform.position - position;
                 // Linear in squared distance: with radius 10, a target 5 away gets 1 - 25/100 =
-                // 0.75 of max damage and impulse.
-                var infection = 1f - (Vector3.SqrMagnitude(pos) / sqrRadius);
+                // 0.75 of max damage and impulse; a large target whose centre lies outside gets 0.
+                var infection = Mathf.Clamp01(1f - (Vector3.SqrMagnitude(pos) / sqrRadius));
                 curHitable.Hit((int)(maxDamage * infection), (pos.normalized * infection) * maxImpulse, true);
             }
         }

@@ -10,6 +10,8 @@ public class Present : MonoBehaviour
     public GameObject[] mesh;
     public GameObject paticle;
     public Vector3 speed;
+    // Set on the player's first touch, so a pickup pays once.
+    private bool isTaken;
 
     void Start()
     {
@@ -57,8 +59,9 @@ public class Present : MonoBehaviour
 
     private void OnTriggerEnter(Collider col)
     {
-        if (col.CompareTag("Player"))
+        if (col.CompareTag("Player") && !isTaken)
         {
+            isTaken = true;
             Instantiate(paticle, gameObject.transform);
             StartCoroutine(TimeTrialMoney());
             // The two-second delay lets the TimeTrialMoney coroutine run and clear its text after

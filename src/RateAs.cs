@@ -123,7 +123,7 @@ public class RateAs :MonoBehaviour {
             // a body ending "at 3".
             if (n < 4)
             {
-                Application.OpenURL("mailto:" + GetEmail() + "?subject=" + Application.productName + "&body=I rate this game at " + n);
+                Application.OpenURL("mailto:" + GetEmail() + "?subject=" + System.Uri.EscapeDataString(Application.productName) + "&body=" + System.Uri.EscapeDataString("I rate this game at " + n));
             }
             else
             {

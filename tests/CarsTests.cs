@@ -170,8 +170,9 @@ public class CarsTests
     public void ExplosionFallOff()
     {
         var a = CityScene.Build().Destructables[0].Set("healthMax", 20);
-        // As far as a, its collider on a child of its body.
+        // As far as a, its two colliders on children of its body: it is hit once.
         var b = CityScene.Make("B", null, V(-5, -5));
+        CityScene.MakeBox("Box", b.transform, V(-5, -5), V(1, 1, 1));
         CityScene.MakeBox("Box", b.transform, V(-5, -5), V(1, 1, 1));
         b.AddComponent<DestructableObject>().Set("healthMax", 21);
         var body = b.AddComponent<Rigidbody>();

@@ -119,7 +119,7 @@ public class MenuTests
     public void RatingLightsStarsMailsAndResets()
     {
         var rate = MakeRating("Lanridor");
-        Assert.Equal("OpenURL mailto:feedback07@mail.example?subject=City&body=I rate this game at 3", Opened(() => Click(() => rate.RateAsButton(3))));
+        Assert.Equal("OpenURL mailto:feedback07@mail.example?subject=City&body=I%20rate%20this%20game%20at%203", Opened(() => Click(() => rate.RateAsButton(3))));
         Assert.Equal(new[] { true, true, true, false, false }, rate.starsOn.Select(s => s.activeSelf));
         rate.gameObject.SetActive(false);
         Assert.DoesNotContain(rate.starsOn, s => s.activeSelf);
@@ -129,7 +129,7 @@ public class MenuTests
     [InlineData("Lanridor", 4, "market://details?id=com.city")]
     [InlineData("Amazing Games", 2, Amazon)]
     [InlineData("AmazingGames", 5, Amazon)]
-    [InlineData("Nobody", 1, "mailto:?subject=City&body=I rate this game at 1")]
+    [InlineData("Nobody", 1, "mailto:?subject=City&body=I%20rate%20this%20game%20at%201")]
     public void RatingAddressByCompanyAndStars(string company, int stars, string expected)
     {
         var rate = MakeRating(company);

@@ -91,11 +91,14 @@ public class RaceTests
         var present = Present(meshes);
         Assert.Single(meshes, m => m.activeSelf);
         Assert.InRange(present.transform.forward.x, 0.3f, 0.6f);
-        int gain = -Money();
+        int before = Money();
         Pass("Player");
-        gain += Money();
+        int gain = Money() - before;
         Assert.Contains(gain, new[] { 20, 30, 40 });
         Assert.Equal("+" + gain + " Money", text.text);
+        // A second touch before it goes pays nothing more.
+        Pass("Player");
+        Assert.Equal(before + gain, Money());
         Assert.NotNull(present.transform.Find("Sparks(Clone)"));
         Engine.Run(1.5f);
         Assert.Equal("", text.text);

@@ -27,4 +27,21 @@ public class TrafficTests
         });
         Assert.Equal("Cars: 3 + 3\n", scene.CarsText.text);
     }
+
+    [Fact]
+    public void TrafficWaitsForARespawnedPlayer()
+    {
+        var scene = CityScene.Build();
+        Engine.Run(3);
+        var spot = scene.Player.transform.position;
+        Object.Destroy(scene.Player);
+        foreach (var car in Object.FindObjectsOfType<CarController>())
+        {
+            Object.Destroy(car.gameObject);
+        }
+        Engine.Run(4);
+        CityScene.Make("Player", null, spot).tag = "Player";
+        Engine.Run(2.5f);
+        Assert.Equal("Cars: 3 + 3\n", scene.CarsText.text);
+    }
 }

@@ -304,12 +304,12 @@ namespace Controllers
 
 
         /// <summary>
-        /// Hands the car to or from the player, always ending AI control and matching the engine to
-        /// the new state.
+        /// Hands the car to or from the player, always ending AI control and its engine sound, and
+        /// matching the engine to the new state.
         /// </summary>
         public void Activate(bool activate)
         {
-            isAiControling = false;
+            EnableAi(false, currentWaypoint);
             rcc.enabled = activate;
             isPlayerControlling = activate;
 
@@ -387,12 +387,15 @@ namespace Controllers
         }
 
         /// <summary>
-        /// The destroyed event also fires here, so listeners hear it twice for a car that burned
-        /// out.
+        /// The destroyed event fires here only for a car that did not burn out; one that did has
+        /// raised it already.
         /// </summary>
         private void OnDestroy()
         {
-            InvokeDestroyedEvent();
+            if (!IsDead)
+            {
+                InvokeDestroyedEvent();
+            }
         }
     }
 }

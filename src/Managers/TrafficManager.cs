@@ -121,7 +121,9 @@ namespace Managers
         {
             if (playerTransform == null)
             {
-                playerTransform = GameObject.FindGameObjectWithTag("Player").transform;
+                // No object may be tagged Player for a while, e.g. during a respawn.
+                var player = GameObject.FindGameObjectWithTag("Player");
+                playerTransform = player != null ? player.transform : null;
             }
             else
             {
@@ -133,6 +135,12 @@ namespace Managers
         {
             while (true)
             {
+                // While the player is gone, this waits for the next one.
+                while (playerTransform == null)
+                {
+                    yield return null;
+                }
+
                 // Nearest-first order is required by SpawnMovingCar and SpawnParkedCar, which stop
                 // at the first entry beyond spawnDistanceMax.
                 waypoints.Sort(new WaypointsDistanceComparer(playerTransform.position));
@@ -145,6 +153,12 @@ namespace Managers
         {
             while (true)
             {
+                // While the player is gone, this waits for the next one.
+                while (playerTransform == null)
+                {
+                    yield return null;
+                }
+
                 if (cars.Count < maxMovingCars)
                 {
                     SpawnMovingCar();
@@ -174,6 +188,12 @@ namespace Managers
         {
             while (true)
             {
+                // While the player is gone, this waits for the next one.
+                while (playerTransform == null)
+                {
+                    yield return null;
+                }
+
                 // Walks backwards so RemoveAt does not shift entries that are still to be checked.
                 for (int i = cars.Count - 1; i >= 0; i--)
                 {

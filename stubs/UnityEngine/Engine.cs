@@ -177,9 +177,9 @@ namespace UnityEngine
             if (go != null)
             {
                 foreach (var child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
+                go.transform.SetParent(null);
                 foreach (var c in go.components.ToArray()) DestroyNow(c);
                 go.destroyed = true;
-                go.transform.SetParent(null);
                 scene.Remove(go);
                 return;
             }

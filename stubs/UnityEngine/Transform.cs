@@ -26,6 +26,8 @@ namespace UnityEngine
         {
             get
             {
+                // As in Unity, a destroyed object's transform can no longer be read.
+                if (destroyed) throw new System.NullReferenceException(name + " has been destroyed");
                 if (parentTransform == null) return localPos;
                 return parentTransform.position + parentTransform.rotation * Vector3.Scale(parentTransform.lossyScale, localPos);
             }
