@@ -26,8 +26,8 @@ public static class Explosion
                 var pos = (curHitable as MonoBehaviour).transform.position - position;
                 // Linear in squared distance: with radius 10, a target 5 away gets 1 - 25/100 =
                 // 0.75 of max damage and impulse; a large target whose centre lies outside gets 0.
-                var infection = Mathf.Clamp01(1f - (Vector3.SqrMagnitude(pos) / sqrRadius));
-                curHitable.Hit((int)(maxDamage * infection), (pos.normalized * infection) * maxImpulse, true);
+                var falloff = Mathf.Clamp01(1f - (Vector3.SqrMagnitude(pos) / sqrRadius));
+                curHitable.Hit((int)(maxDamage * falloff), (pos.normalized * falloff) * maxImpulse, true);
             }
         }
     }
