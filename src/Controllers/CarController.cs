@@ -47,9 +47,9 @@ namespace Controllers
 
         private Waypoint currentWaypoint;
         /// <summary>
-        /// A counter, not a flag, because brake zones can overlap; each exit decrements it.
+        /// Brake zones the car is in, counted because they can overlap; each exit decrements it.
         /// </summary>
-        private int isBrakeZone;
+        private int brakeZoneCount;
         private bool isDangerZone;
         private bool isStopZone;
         private float nextRaycastTime;
@@ -63,7 +63,7 @@ namespace Controllers
             // RCC input stays off until a player enters; the AI writes wheel torques directly.
             rcc.enabled = false;
             // Requires a child named "COM"; without one Awake throws.
-            rigid.centerOfMass = transform.Find("COM").transform.localPosition;
+            rigid.centerOfMass = transform.Find("COM").localPosition;
         }
 
 
@@ -118,7 +118,7 @@ namespace Controllers
             {
                 speed = inMaxTurnSpeed * inMaxTurnSpeed;
             }
-            if (isBrakeZone > 0)
+            if (brakeZoneCount > 0)
             {
                 speed = Mathf.Min(speed, maxBrakeZoneSpeed * maxBrakeZoneSpeed);
             }
@@ -261,7 +261,7 @@ namespace Controllers
                 }
                 if (other.CompareTag("BrakeZone"))
                 {
-                    isBrakeZone++;
+                    brakeZoneCount++;
                 }
             }
 
@@ -290,9 +290,9 @@ namespace Controllers
             // The counter is clamped at zero in case an exit arrives without a matching enter.
             if (isAiControling && other.CompareTag("BrakeZone"))
             {
-                if (--isBrakeZone < 0)
+                if (--brakeZoneCount < 0)
                 {
-                    isBrakeZone = 0;
+                    brakeZoneCount = 0;
                 }
             }
         }
