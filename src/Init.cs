@@ -61,7 +61,6 @@ public class Init : MonoBehaviour {
     {
         instLoading = Instantiate(loadingScreen, canvas.transform.position, canvas.transform.rotation);
         instLoading.transform.parent = canvas.transform;
-        var temp = canvas.GetComponent< RectTransform >().rect;
         instLoading.transform.localPosition = Vector3.zero;
         foreach (var item in instLoading.GetComponentsInChildren< Image >())
         {
@@ -80,7 +79,6 @@ public class Init : MonoBehaviour {
         meshCollider = new List<MeshCollider>();
         // The first clone waits three delays, so the loading screen can show before work starts.
         timer = timeDelay * 3;
-        parent = null;
         // An existing object with the prefab's name is reused as the parent; otherwise a new one
         // is made.
         parent = GameObject.Find(prefabs[i].name);
@@ -120,16 +118,16 @@ public class Init : MonoBehaviour {
                 {
                     // currentList keeps children of earlier prefabs, so only children of the
                     // current prefab are cloned.
-                    if (currentPrefab[j].transform.parent == prefabs[i].transform)
+                    if (currentPrefab[j].parent == prefabs[i].transform)
                     {
-                        var iclone = Instantiate(currentPrefab[j].gameObject);
-                        iclone.transform.parent = parent.transform;
-                        iclone.transform.localPosition = currentPrefab[j].transform.localPosition;
-                        iclone.transform.localRotation = currentPrefab[j].transform.localRotation;
-                        iclone.transform.localScale = currentPrefab[j].transform.localScale;
+                        var clone = Instantiate(currentPrefab[j].gameObject);
+                        clone.transform.parent = parent.transform;
+                        clone.transform.localPosition = currentPrefab[j].localPosition;
+                        clone.transform.localRotation = currentPrefab[j].localRotation;
+                        clone.transform.localScale = currentPrefab[j].localScale;
                         timer = timeDelay;
-                        var mesh = iclone.GetComponentsInChildren<MeshCollider>();
-                        foreach (var item in mesh)
+                        var colliders = clone.GetComponentsInChildren<MeshCollider>();
+                        foreach (var item in colliders)
                         {
                             if (item.enabled == false)
                             {
@@ -156,7 +154,6 @@ public class Init : MonoBehaviour {
                     }
                     else
                     {
-                        parent = null;
                         parent = GameObject.Find(prefabs[i].name);
                         foreach (Transform item in prefabs[i].transform)
                         {
