@@ -20,6 +20,6 @@ public class Explode : MonoBehaviour
         Destroy(gameObject, destroyDelay);
         // Duration 0 makes the sound play once and be removed after the clip's length; it is
         // audible from 20 out to soundRange.
-        AudioManager.PlaySound(soundName, transform.gameObject, 0f, 1f, 20f, soundRange);
+        AudioManager.PlaySound(soundName, gameObject, 0f, 1f, 20f, soundRange);
     }
 }

@@ -62,7 +62,7 @@ public class Present : MonoBehaviour
         if (col.CompareTag("Player") && !isTaken)
         {
             isTaken = true;
-            Instantiate(paticle, gameObject.transform);
+            Instantiate(paticle, transform);
             StartCoroutine(TimeTrialMoney());
             // The two-second delay lets the TimeTrialMoney coroutine run and clear its text after
             // one second; destroying the object would stop the coroutine.
@@ -71,7 +71,7 @@ public class Present : MonoBehaviour
 
         if (col.CompareTag("Opponent"))
         {
-            Instantiate(paticle, gameObject.transform);
+            Instantiate(paticle, transform);
             // Opponents only remove the pickup; they earn no money.
             Destroy(gameObject, 0.1f);
         }

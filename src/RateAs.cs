@@ -117,7 +117,7 @@ public class RateAs :MonoBehaviour {
         }
         // Only these two exact company names use the Amazon store link; the comparison is
         // case-sensitive, unlike the one in GetEmail.
-        if (Application.companyName != "Amazing Games" && Application.companyName.ToString() != "AmazingGames")
+        if (Application.companyName != "Amazing Games" && Application.companyName != "AmazingGames")
         {
             // Ratings of 1 to 3 open a mail draft and 4 or 5 open the store page, e.g. n = 3 gives
             // a body ending "at 3".

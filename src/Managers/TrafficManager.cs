@@ -296,7 +296,7 @@ namespace Managers
         {
             for (int i = 0; i < parkPlaces.Count; i++)
             {
-                float distance = (parkPlaces[i].transform.position - playerTransform.position).sqrMagnitude;
+                float distance = (parkPlaces[i].position - playerTransform.position).sqrMagnitude;
 
                 if (distance > spawnDistanceMax * spawnDistanceMax)
                 {
@@ -306,7 +306,7 @@ namespace Managers
                 if (distance > spawnDistanceMin * spawnDistanceMin)
                 {
                     var colliders =
-                        Physics.OverlapSphere(parkPlaces[i].transform.position, 15f,
+                        Physics.OverlapSphere(parkPlaces[i].position, 15f,
                                               LayerMask.GetMask("Car", "Human"));
                     if (colliders.Length > 0)
                     {
@@ -314,7 +314,7 @@ namespace Managers
                     }
 
                     GameObject car = Instantiate(carPrefabs[Random.Range(0, carPrefabs.Length)],
-                                                 parkPlaces[i].transform.position + Vector3.up, Quaternion.identity);
+                                                 parkPlaces[i].position + Vector3.up, Quaternion.identity);
 
                     car.transform.SetParent(carsParentTransform);
 
